@@ -590,9 +590,10 @@ public class ARSceneUI : MonoBehaviour {
 
     public void BringPetBack()
     {
-        // The balance is only compared against RevivalCoin; nothing in this method deducts coins.
+        // Bringing the pet back costs RevivalCoin coins.
         if (PlayerPrefsKey.GetGameCoins() >= PlayerPrefsKey.RevivalCoin)
         {
+            PlayerPrefsKey.AddGameCoins(-PlayerPrefsKey.RevivalCoin);
             // Assigns "Time" to reset the birth time, and reopens the AR controller.
             PlayerPrefsKey.PetBornTime = "Time";
             DontDestroyAR.Instance.ShowARController();

@@ -333,6 +333,6 @@ public class PetPhotoForward : MonoBehaviour
 	public void BackArScene()
 	{
 		AudioManager.Instance.PlaySound(buttonChip, true);
-		UnityEngine.SceneManagement.SceneManager.LoadScene("ARScene");
+		UnityEngine.SceneManagement.SceneManager.LoadScene("HelloAR");
 	}
 }

@@ -91,8 +91,8 @@ public class UIStartScene : MonoBehaviour {
             case ApkInstallationStatus.ErrorDeviceNotCompatible:
                 ReauestText.text = "ErrorDeviceNotCompatible";
                 break;
-            // No text is set for this status, so ReauestText keeps whatever it showed before.
             case ApkInstallationStatus.ErrorAndroidVersionNotSupported:
+                ReauestText.text = "ErrorAndroidVersionNotSupported";
                 break;
             case ApkInstallationStatus.ErrorUserDeclined:
                 ReauestText.text = "ErrorUserDeclined";
