@@ -58,7 +58,6 @@ namespace UnityEngine
     public struct Pose
     {
         public Vector3 position;
-        public Quaternion rotation;
     }
 
     public struct Rect
@@ -153,7 +152,6 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
 
         public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
-        public T GetComponentInChildren<T>() where T : Component => gameObject.GetComponentInChildren<T>();
 
         // What a player would see of it, for the host to print; null where there is nothing.
         internal virtual string State => null;

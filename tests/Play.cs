@@ -27,6 +27,10 @@ public abstract class Play : IDisposable {
         {
             Environment.SetEnvironmentVariable(setting, null);
         }
+        if (Directory.Exists(Environment.GetEnvironmentVariable("ANDROID_GALLERY")))
+        {
+            Directory.Delete(Environment.GetEnvironmentVariable("ANDROID_GALLERY"), true);
+        }
         Host.Reset();
         PlayerPrefs.DeleteAll();
         PlayerPrefsKey.isReward = true;
