@@ -504,9 +504,12 @@ namespace UnityEngine
                     unique = path + " #" + n;
                 }
                 seen[unique] = "shown";
-                foreach (var component in g.components.Where(c => c.State != null))
+                foreach (var component in g.components)
                 {
-                    seen[unique + " " + component.GetType().Name] = component.State;
+                    if (component.State is string state)
+                    {
+                        seen[unique + " " + component.GetType().Name] = state;
+                    }
                 }
             }
             foreach (var pref in PlayerPrefs.Prefs)
