@@ -179,6 +179,11 @@ public class CamerControl : MonoBehaviour
             Destroy(t);
         }
 
+        if (sp != null)
+        {
+            Destroy(sp);
+        }
+
         PlayCamera();
 
     }
@@ -232,6 +237,11 @@ public class CamerControl : MonoBehaviour
     private void OnDestroy()
     {
         print("Script was destroyed");
+
+        if (SA.Common.Pattern.Singleton<AndroidCamera>.Instance != null)
+        {
+            SA.Common.Pattern.Singleton<AndroidCamera>.Instance.OnImageSaved -= OnImageSaved;
+        }
 
         if (frontWebcamTexture != null)
         {

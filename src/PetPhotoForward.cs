@@ -181,6 +181,10 @@ public class PetPhotoForward : MonoBehaviour
 		{
 			UnityEngine.Object.Destroy(t);
 		}
+		if (sp != null)
+		{
+			UnityEngine.Object.Destroy(sp);
+		}
 		PlayCamera();
 		PetTouchControl.instance.PauseAnimation();
 	}

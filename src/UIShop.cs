@@ -302,6 +302,8 @@ public class UIShop : MonoBehaviour {
                 if (HatLock[HatIndex].activeSelf) {
                     HatLock[HatIndex].SetActive(false);
                 }
+                HatImage[HatIndex].sprite = HatSprites[HatIndex];
+                HatSpritesBG[HatIndex].sprite = HatUnlockBg;
             } else {
                 AudioManager.Instance.PlaySound(ButtonClip);
                 ARSceneUI.main.NoEnoughCoin();
@@ -345,6 +347,8 @@ public class UIShop : MonoBehaviour {
                             if (HatLock[HatIndex].activeSelf) {
                                 HatLock[HatIndex].SetActive(false);
                             }
+                            HatImage[HatIndex].sprite = HatSprites[HatIndex];
+                            HatSpritesBG[HatIndex].sprite = HatUnlockBg;
                         } else {
                             times = Hat[HatIndex].WatchAdsTimes - times;
                             WatchText.text = "You must watch " + times + " ads to unlock";
