@@ -42,7 +42,7 @@ public class PetPhotoForward : MonoBehaviour
 
 	private void Awake()
 	{
-		StartCoroutine(test());
+		StartCoroutine(StartWebCams());
 		ChangeTextureSize();
 		instance = this;
 	}
@@ -57,7 +57,7 @@ public class PetPhotoForward : MonoBehaviour
 		PlayerPrefsKey.ApplicationQuitTime = DateTime.Now.Ticks;
 	}
 
-	private IEnumerator test()
+	private IEnumerator StartWebCams()
 	{
 		// This waits for the player's answer. If permission is refused, no textures are created
 		// and activeCam stays null, so play, pause and switching do nothing.
@@ -65,22 +65,22 @@ public class PetPhotoForward : MonoBehaviour
 		if (Application.HasUserAuthorization(UserAuthorization.WebCam))
 		{
 			devices = WebCamTexture.devices;
-			string name = string.Empty;
-			string name2 = string.Empty;
+			string frontName = string.Empty;
+			string rearName = string.Empty;
 			// The last device of each kind wins. A kind with no device keeps an empty name.
 			for (int i = 0; i < devices.Length; i++)
 			{
 				if (devices[i].isFrontFacing)
 				{
-					name = devices[i].name;
+					frontName = devices[i].name;
 				}
 				else
 				{
-					name2 = devices[i].name;
+					rearName = devices[i].name;
 				}
 			}
-			frontWebcamTexture = new WebCamTexture(name);
-			rearWebcamTexture = new WebCamTexture(name2);
+			frontWebcamTexture = new WebCamTexture(frontName);
+			rearWebcamTexture = new WebCamTexture(rearName);
 			// Both cameras start stopped, and only activeCam is played.
 			frontWebcamTexture.Stop();
 			rearWebcamTexture.Stop();
@@ -126,13 +126,13 @@ public class PetPhotoForward : MonoBehaviour
 	public void ExchangeCamera()
 	{
 		// Switching needs a started camera and a front camera, so it never happens in the editor.
-		if (!(activeCam == null) && HasFrontCamera())
+		if (activeCam != null && HasFrontCamera())
 		{
 			if (activeCam != null)
 			{
 				activeCam.Stop();
 				// This toggles between front and rear, and any other value goes to front.
-				activeCam = ((!(activeCam == frontWebcamTexture)) ? frontWebcamTexture : rearWebcamTexture);
+				activeCam = activeCam != frontWebcamTexture ? frontWebcamTexture : rearWebcamTexture;
 				activeCam.Play();
 				ChangeTextureSize();
 			}
@@ -179,11 +179,11 @@ public class PetPhotoForward : MonoBehaviour
 		}
 		if (t != null)
 		{
-			UnityEngine.Object.Destroy(t);
+			Destroy(t);
 		}
 		if (sp != null)
 		{
-			UnityEngine.Object.Destroy(sp);
+			Destroy(sp);
 		}
 		PlayCamera();
 		PetTouchControl.instance.PauseAnimation();
@@ -193,7 +193,7 @@ public class PetPhotoForward : MonoBehaviour
 	{
 		if (t != null)
 		{
-			UnityEngine.Object.Destroy(t);
+			Destroy(t);
 		}
 		CloseObjMain();
 	}
@@ -219,7 +219,7 @@ public class PetPhotoForward : MonoBehaviour
 
 	private void ChangeTextureSize()
 	{
-		if (!(activeCam != null))
+		if (activeCam == null)
 		{
 			return;
 		}
