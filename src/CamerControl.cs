@@ -23,15 +23,15 @@ public class CamerControl : MonoBehaviour
 
     public AudioClip ButtonClip;
 
-    public Boolean isForward = false;
+    public bool isForward = false;
     public bool info_is_visible = false;
 
     //info
     public GameObject ObjMain;
     public GameObject ObjPhoto;
 
-    Texture2D t;
-    Sprite sp;
+    Texture2D photoTexture;
+    Sprite photoSprite;
 
     //Screenshot
     public Image texture_pothto;
@@ -154,9 +154,9 @@ public class CamerControl : MonoBehaviour
             ObjPhoto.SetActive(true);
         }
 
-        if (t != null)
+        if (photoTexture != null)
         {
-            texture_pothto.sprite = sp;
+            texture_pothto.sprite = photoSprite;
         }
     }
 
@@ -172,16 +172,16 @@ public class CamerControl : MonoBehaviour
             ObjPhoto.SetActive(false);
         }
 
-        if (t != null)
+        if (photoTexture != null)
         {
-            // Destroying t leaves a destroyed object whose Unity null check still succeeds, so
-            // Share and Save see it as absent until the next capture.
-            Destroy(t);
+            // Destroying photoTexture leaves a destroyed object whose Unity null check still
+            // succeeds, so Share and Save see it as absent until the next capture.
+            Destroy(photoTexture);
         }
 
-        if (sp != null)
+        if (photoSprite != null)
         {
-            Destroy(sp);
+            Destroy(photoSprite);
         }
 
         PlayCamera();
@@ -190,9 +190,9 @@ public class CamerControl : MonoBehaviour
 
     public void Deleat()
     {
-        if (t != null)
+        if (photoTexture != null)
         {
-            Destroy(t);
+            Destroy(photoTexture);
         }
 
         CloseObjMain();
@@ -201,9 +201,9 @@ public class CamerControl : MonoBehaviour
     public void Share()
     {
         AudioManager.Instance.PlaySound(ButtonClip);
-        if (t != null)
+        if (photoTexture != null)
         {
-            AndroidSocialGate.StartShareIntent("Share to Friends", "I found a AR Game,the link is https://play.google.com/store/apps/details?id=" + Application.identifier + " . Wish play with you.Come join me!", t);
+            AndroidSocialGate.StartShareIntent("Share to Friends", "I found a AR Game,the link is https://play.google.com/store/apps/details?id=" + Application.identifier + " . Wish play with you.Come join me!", photoTexture);
         }
     }
 
@@ -223,13 +223,13 @@ public class CamerControl : MonoBehaviour
         yield return new WaitForEndOfFrame();
 
         //create the screen-sized texture
-        t = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
+        photoTexture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
 
-        t.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0, false);
-        t.Apply();
+        photoTexture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0, false);
+        photoTexture.Apply();
 
         // The pivot at (0,0) is the bottom-left corner, and the sprite covers the whole texture.
-        sp = Sprite.Create(t, new Rect(0, 0, Screen.width, Screen.height), new Vector2(0, 0));
+        photoSprite = Sprite.Create(photoTexture, new Rect(0, 0, Screen.width, Screen.height), new Vector2(0, 0));
 
         WaitSaveImage();
     }
@@ -262,7 +262,7 @@ public class CamerControl : MonoBehaviour
     public void Save()
     {
         AudioManager.Instance.PlaySound(ButtonClip);
-        SaveImageToGalalry(t);
+        SaveImageToGalalry(photoTexture);
     }
 
     public void SaveImageToGalalry(Texture2D image)

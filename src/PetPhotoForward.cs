@@ -36,9 +36,9 @@ public class PetPhotoForward : MonoBehaviour
 
 	public Image texture_pothto;
 
-	private Texture2D t;
+	private Texture2D photoTexture;
 
-	private Sprite sp;
+	private Sprite photoSprite;
 
 	private void Awake()
 	{
@@ -160,9 +160,9 @@ public class PetPhotoForward : MonoBehaviour
 		{
 			ObjPhoto.SetActive(true);
 		}
-		if (t != null)
+		if (photoTexture != null)
 		{
-			texture_pothto.sprite = sp;
+			texture_pothto.sprite = photoSprite;
 		}
 	}
 
@@ -177,13 +177,13 @@ public class PetPhotoForward : MonoBehaviour
 		{
 			ObjPhoto.SetActive(false);
 		}
-		if (t != null)
+		if (photoTexture != null)
 		{
-			Destroy(t);
+			Destroy(photoTexture);
 		}
-		if (sp != null)
+		if (photoSprite != null)
 		{
-			Destroy(sp);
+			Destroy(photoSprite);
 		}
 		PlayCamera();
 		PetTouchControl.instance.PauseAnimation();
@@ -191,9 +191,9 @@ public class PetPhotoForward : MonoBehaviour
 
 	public void Deleat()
 	{
-		if (t != null)
+		if (photoTexture != null)
 		{
-			Destroy(t);
+			Destroy(photoTexture);
 		}
 		CloseObjMain();
 	}
@@ -201,13 +201,13 @@ public class PetPhotoForward : MonoBehaviour
 	public void Share()
 	{
 		AudioManager.Instance.PlaySound(buttonChip, true);
-		if (t != null)
+		if (photoTexture != null)
 		{
 			Debug.LogWarning("share screen shot ...");
 			// The handler is added per share and removed in its callback, so each share gets one
 			// callback.
 			AndroidSocialGate.OnShareIntentCallback += HandleOnShareIntentCallback;
-			AndroidSocialGate.StartShareIntent("Share to Friends", "I found a AR Game,the link is https://play.google.com/store/apps/details?id=" + Application.identifier + " . Wish play with you.Come join me!", t, string.Empty);
+			AndroidSocialGate.StartShareIntent("Share to Friends", "I found a AR Game,the link is https://play.google.com/store/apps/details?id=" + Application.identifier + " . Wish play with you.Come join me!", photoTexture, string.Empty);
 		}
 	}
 
@@ -260,11 +260,11 @@ public class PetPhotoForward : MonoBehaviour
 		yield return new WaitForEndOfFrame();
 		// Full-screen RGB24 with no mipmaps uses 3 bytes per pixel, so 1080 x 1920 takes 6,220,800
 		// bytes.
-		t = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
-		t.ReadPixels(new Rect(0f, 0f, Screen.width, Screen.height), 0, 0, false);
-		t.Apply();
+		photoTexture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
+		photoTexture.ReadPixels(new Rect(0f, 0f, Screen.width, Screen.height), 0, 0, false);
+		photoTexture.Apply();
 		// The pivot is the bottom-left corner, matching the read origin.
-		sp = Sprite.Create(t, new Rect(0f, 0f, Screen.width, Screen.height), new Vector2(0f, 0f));
+		photoSprite = Sprite.Create(photoTexture, new Rect(0f, 0f, Screen.width, Screen.height), new Vector2(0f, 0f));
 		WaitSaveImage();
 	}
 
@@ -290,7 +290,7 @@ public class PetPhotoForward : MonoBehaviour
 	public void Save()
 	{
 		AudioManager.Instance.PlaySound(buttonChip, true);
-		SaveImageToGalalry(t);
+		SaveImageToGalalry(photoTexture);
 	}
 
 	public void SaveImageToGalalry(Texture2D image)
