@@ -498,14 +498,14 @@ public class ARSceneUI : MonoBehaviour {
         // even if it turns out to be zero.
         PlayerPrefsKey.isReward = false;
         // Zero means no quit time was ever recorded, so there is no offline period to reward.
-        if (PlayerPrefsKey.ApplicationQuitTime.Equals(long.Parse("0")))
+        if (PlayerPrefsKey.ApplicationQuitTime == 0)
         {
             return;
         }
         loginReward_name.text = PlayerPrefsKey.PetName;
         // Offline minutes become the coin reward, capped at 600. Example: 3 hours away gives 180;
         // 12 hours gives 600.
-        int minute = (int)PlayerPrefsKey.TimeTicksToMinute((DateTime.Now.Ticks - PlayerPrefsKey.ApplicationQuitTime));
+        int minute = (int)PlayerPrefsKey.TimeTicksToMinute(DateTime.Now.Ticks - PlayerPrefsKey.ApplicationQuitTime);
         if(minute == 0)
         {
             return;
