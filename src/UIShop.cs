@@ -263,8 +263,8 @@ public class UIShop : MonoBehaviour {
                 BuyPriceText.text = Hat[HatIndex].Price.ToString();
             }
         } else {
-            string skin = PlayerPrefs.GetString("PetHat", string.Empty);
-            if (Hat[HatIndex].SaveName.CompareTo(skin) == 0) {
+            string hat = PlayerPrefs.GetString("PetHat", string.Empty);
+            if (Hat[HatIndex].SaveName.CompareTo(hat) == 0) {
                 SetButtonState(ButtonState.UnEquipButton);
             } else {
                 SetButtonState(ButtonState.EquipButton);

@@ -75,12 +75,12 @@ public class UIStartScene : MonoBehaviour {
         ResultText.text = "RequestApkInstallation";
         // Passing false means the user is not prompted again if they already declined installation
         // once.
-        AsyncTask<ApkInstallationStatus> checkTask = Session.RequestApkInstallation(false);
-        yield return checkTask.WaitForCompletion();
+        AsyncTask<ApkInstallationStatus> requestTask = Session.RequestApkInstallation(false);
+        yield return requestTask.WaitForCompletion();
 
         // Check installation status.
-        ApkInstallationStatus availabilityStatus = checkTask.Result;
-        switch (availabilityStatus)
+        ApkInstallationStatus installationStatus = requestTask.Result;
+        switch (installationStatus)
         {
             case ApkInstallationStatus.Uninitialized:
                 ReauestText.text = "ApkInstallationStatus.Uninitialized";
